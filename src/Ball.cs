@@ -21,16 +21,16 @@ public class Ball : BoxBase {
 		Border3GO = transform.Find ("Body").transform.Find ("Border3").gameObject;
 		Spokes = transform.Find ("Body").transform.Find ("Spokes").gameObject;
 
-		// Evil and Solid balls look angry and every other kind looks happy. A kind not listed
+		// Bad and Solid balls look angry and every other kind looks happy. A kind not listed
 		// below gets a black face.
-		if (Type == BoxType.Evil || Type == BoxType.Solid) {
+		if (Type == BoxType.Bad || Type == BoxType.Solid) {
 			Face.SetEmotion (EmotionType.Angry, false);
 		} else {
 			Face.SetEmotion (EmotionType.Happy, false);
 		}
 
 		Color col = Color.black;
-		if (Type == BoxType.Evil) {
+		if (Type == BoxType.Bad) {
 			col = ApplicationData.Orange;
 		}
 
@@ -84,7 +84,7 @@ public class Ball : BoxBase {
 		}
 
 		Color col = SpriteRenderer.color;
-		if (Type == BoxType.Evil) {
+		if (Type == BoxType.Bad) {
 			col = ApplicationData.Orange;
 			BorderGO.GetComponent<SpriteRenderer> ().color = new Color (200f / 255f, 123f / 255f, 78f / 255f);
 			Border2GO.GetComponent<SpriteRenderer> ().color = new Color (139f / 255f, 81f / 255f, 52f / 255f);
@@ -176,7 +176,7 @@ public class Ball : BoxBase {
 			Border3GO.transform.localScale = new Vector3 (Width + 0.1f, Height + 0.1f, 1f);
 		}
 		col = Color.black;
-		if (Type == BoxType.Evil) {
+		if (Type == BoxType.Bad) {
 			col = ApplicationData.Orange;
 		}
 

@@ -220,7 +220,7 @@ public class BonusGame : Game
     /// </summary>
     private void InitUpgrades()
     {
-        MaxPowerUpgrade.Set(BonusType.MaxPower);
+        MaxPowerUpgrade.Set(BonusType.Power);
         PowerAccuracyUpgrade.Set(BonusType.PowerAccuracy);
         AngleAccuracyUpgrade.Set(BonusType.AngleAccuracy);
         MagnetDistanceUpgrade.Set(BonusType.MagnetDistance);

@@ -14,7 +14,7 @@ public class BonusUpgrade : MonoBehaviour
     private Image Meter;
     private Text CostText;
     private Text LevelText;
-    private Button BuyButton;
+    private UnityEngine.UI.Button BuyButton;
     /// <summary>
     /// Highest valid index into Cost and Value; Set resets it per type to 6 or 3 to match the array
     /// length.
@@ -55,7 +55,7 @@ public class BonusUpgrade : MonoBehaviour
         CostText = transform.Find("Cost").transform.Find("Cost").GetComponent<Text>();
         LevelText = transform.Find("Level").GetComponent<Text>();
         LevelText.text = "Level 1";
-        BuyButton = transform.Find("Cost").transform.Find("Button").GetComponent<Button>();
+        BuyButton = transform.Find("Cost").transform.Find("Button").GetComponent<UnityEngine.UI.Button>();
         // Index is still 0 in Awake, so the meter starts empty until SetLevel runs.
         Meter.rectTransform.localScale = new Vector2((float)Index / (float)MaxIndex, 1);
     }
@@ -198,6 +198,7 @@ public class BonusUpgrade : MonoBehaviour
             Value[4] = 4f;
             Value[5] = 4.5f;
             Value[6] = 5f;
+            Index = ApplicationData.BonusGameMagnetDistanceLevel;
         }
         else
         if (Type == BonusType.MagnetPower)

@@ -17,8 +17,8 @@ public class Box : BoxBase {
         BorderGO = transform.Find("Body").transform.Find("Border").gameObject;
         Border2GO = transform.Find("Body").transform.Find("Border2").gameObject;
         Border3GO = transform.Find("Body").transform.Find("Border3").gameObject;
-        // Danger and Solid boxes look angry, all others happy.
-        if(this.Type == BoxType.Danger || Type == BoxType.Solid)
+        // Bad and Solid boxes look angry, all others happy.
+        if(this.Type == BoxType.Bad || Type == BoxType.Solid)
         {
             Face.SetEmotion(EmotionType.Angry, false);
         }else
@@ -50,7 +50,7 @@ public class Box : BoxBase {
         }
         // An unrecognised type keeps the current colour and leaves the border colours as they are.
         Color color = SpriteRenderer.color;
-        if (this.Type == BoxType.Danger)
+        if (this.Type == BoxType.Bad)
         {
             color = ApplicationData.Orange;
         }
@@ -69,7 +69,7 @@ public class Box : BoxBase {
         {
             color = ApplicationData.Red;
         }
-        if (Type == BoxType.Danger)
+        if (Type == BoxType.Bad)
         {
             BorderGO.GetComponent<SpriteRenderer>().color = new Color(200f / 255f, 123f / 255f, 78f / 255f);
             Border2GO.GetComponent<SpriteRenderer>().color = new Color(139f / 255f, 81f / 255f, 52f / 255f);
@@ -188,7 +188,7 @@ public class Box : BoxBase {
         BorderGO.transform.localScale = new Vector3(Width, Height, 1);
         Border3GO.transform.localScale = new Vector3(Width + 0.1f, Height + 0.1f, 1);
         Color faceColor = Color.black;
-        if(Type == BoxType.Danger)
+        if(Type == BoxType.Bad)
         {
             faceColor = ApplicationData.Orange;
         }

@@ -264,9 +264,9 @@ public class Game : MonoBehaviour
         NextLevelButton = NextLevelPanel.transform.Find("NextLevelButton").gameObject;
         RestartLevelButton = NextLevelPanel.transform.Find("RestartLevelButton").gameObject;
         LevelSelectButton = NextLevelPanel.transform.Find("LevelSelectButton").gameObject;
-        NextLevelButton.GetComponent<Button>().onClick.AddListener(() => { this.NextLevel(); });
-        RestartLevelButton.GetComponent<Button>().onClick.AddListener(() => { this.Restart(); });
-        LevelSelectButton.GetComponent<Button>().onClick.AddListener(() => { this.LevelSelection(); });
+        NextLevelButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { this.NextLevel(); });
+        RestartLevelButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { this.Restart(); });
+        LevelSelectButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { this.LevelSelection(); });
 
         RestartLevelButton.SetActive(false);
         NextLevelButton.SetActive(false);
@@ -1001,8 +1001,8 @@ public class Game : MonoBehaviour
                     // On failure the next button stays visible but disabled with its disabled
                     // sprite.
                     this.NextLevelButton.SetActive(true);
-                    this.NextLevelButton.GetComponent<Button>().interactable = false;
-                    this.NextLevelButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[2];
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[2];
 
                     // Keeps the fail message, sound and count from repeating every frame while
                     // LevelFail stays true.
@@ -1087,12 +1087,12 @@ public class Game : MonoBehaviour
                 // one is lit. The pitch rises by 0.15 each time: 0.9, 1.05, 1.2.
                 if (Awards.Count > 0)
                 {
-                    this.LevelSelectButton.GetComponent<Button>().interactable = false;
-                    this.LevelSelectButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[0];
-                    this.RestartLevelButton.GetComponent<Button>().interactable = false;
-                    this.RestartLevelButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[1];
-                    this.NextLevelButton.GetComponent<Button>().interactable = false;
-                    this.NextLevelButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[2];
+                    this.LevelSelectButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+                    this.LevelSelectButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[0];
+                    this.RestartLevelButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+                    this.RestartLevelButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[1];
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[2];
 
                     AwardTimer -= Time.deltaTime;
                     if (AwardTimer <= 0f)
@@ -1108,12 +1108,12 @@ public class Game : MonoBehaviour
                 }
                 else
                 {
-                    this.LevelSelectButton.GetComponent<Button>().interactable = true;
-                    this.LevelSelectButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[3];
-                    this.RestartLevelButton.GetComponent<Button>().interactable = true;
-                    this.RestartLevelButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[4];
-                    this.NextLevelButton.GetComponent<Button>().interactable = true;
-                    this.NextLevelButton.GetComponent<Button>().image.sprite = ApplicationData.Buttons[5];
+                    this.LevelSelectButton.GetComponent<UnityEngine.UI.Button>().interactable = true;
+                    this.LevelSelectButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[3];
+                    this.RestartLevelButton.GetComponent<UnityEngine.UI.Button>().interactable = true;
+                    this.RestartLevelButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[4];
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().interactable = true;
+                    this.NextLevelButton.GetComponent<UnityEngine.UI.Button>().image.sprite = ApplicationData.Buttons[5];
                 }
             }
         }
