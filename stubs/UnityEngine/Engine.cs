@@ -100,13 +100,16 @@ namespace UnityEngine
 
                 int depth = (line.Length - line.TrimStart().Length) / 2;
                 string[] parts = line.Trim().Split(':');
-                GameObject go = new GameObject(parts[0].Trim(), asset);
+                string[] words = (parts.Length > 1 ? parts[1] : "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                // The word RectTransform makes the object's transform a RectTransform, as for UI
+                // objects.
+                GameObject go = new GameObject(parts[0].Trim(), asset, Array.IndexOf(words, "RectTransform") >= 0 ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
                 parents.RemoveRange(depth, parents.Count - depth);
                 go.transform.parent = depth > 0 ? parents[depth - 1].transform : null;
                 parents.Add(go);
                 first = first ?? go;
 
-                foreach (string word in (parts.Length > 1 ? parts[1] : "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                foreach (string word in words)
                 {
                     if (word.StartsWith("tag="))
                     {
@@ -116,7 +119,7 @@ namespace UnityEngine
                     {
                         go.layer = LayerMask.NameToLayer(word.Substring(6));
                     }
-                    else
+                    else if (word != "RectTransform")
                     {
                         go.AddComponent(ComponentType(word));
                     }
