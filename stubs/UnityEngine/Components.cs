@@ -289,7 +289,7 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector3 centre = transform.position;
-            return new Vector3(centre.x + (position.x - 0.5f) * Width, centre.y + (position.y - 0.5f) * Height, position.z);
+            return new Vector3(centre.x + (position.x - 0.5f) * Width, centre.y + (position.y - 0.5f) * Height, centre.z + position.z);
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
