@@ -101,27 +101,17 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// Nothing is drawn, so the line's widths and points are not kept.
+    /// </summary>
     public class LineRenderer : Renderer
     {
-        readonly Dictionary<int, Vector3> Positions = new Dictionary<int, Vector3>();
-
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-
         public void SetWidth(float start, float end)
         {
-            startWidth = start;
-            endWidth = end;
         }
 
         public void SetPosition(int index, Vector3 position)
         {
-            Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return Positions[index];
         }
     }
 

@@ -2,6 +2,7 @@
 // the screen and the application. The host (the example and the tests) plays the engine's part.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 
@@ -79,8 +80,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Builds scene objects from lines "Name: Component Component tag=Tag layer=Layer",
-        /// children indented two spaces under their parent, the form prefab files take. Returns
-        /// the first object.
+        /// children indented two spaces under their parent, the form prefab files take; a
+        /// RectTransform among the components becomes the object's transform. Returns the first
+        /// object.
         /// </summary>
         public static GameObject Build(string text)
         {
@@ -101,9 +103,7 @@ namespace UnityEngine
                 int depth = (line.Length - line.TrimStart().Length) / 2;
                 string[] parts = line.Trim().Split(':');
                 string[] words = (parts.Length > 1 ? parts[1] : "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                // The word RectTransform makes the object's transform a RectTransform, as for UI
-                // objects.
-                GameObject go = new GameObject(parts[0].Trim(), asset, Array.IndexOf(words, "RectTransform") >= 0 ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+                GameObject go = new GameObject(parts[0].Trim(), asset, words.Where(word => !word.Contains('=')).Select(ComponentType).ToArray());
                 parents.RemoveRange(depth, parents.Count - depth);
                 go.transform.parent = depth > 0 ? parents[depth - 1].transform : null;
                 parents.Add(go);
@@ -118,10 +118,6 @@ namespace UnityEngine
                     else if (word.StartsWith("layer="))
                     {
                         go.layer = LayerMask.NameToLayer(word.Substring(6));
-                    }
-                    else if (word != "RectTransform")
-                    {
-                        go.AddComponent(ComponentType(word));
                     }
                 }
             }
@@ -371,8 +367,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     /// <summary>

@@ -20,7 +20,6 @@ namespace UnityEngine
         /// Forces applied and not yet simulated; an impulse changes the velocity at once.
         /// </summary>
         public Vector2 totalForce { get; set; }
-        public float totalTorque { get; set; }
 
         public Vector2 position
         {
@@ -45,9 +44,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Turning needs the simulation, which the stand-in does not run.
+        /// </summary>
         public void AddTorque(float torque)
         {
-            totalTorque += torque;
         }
     }
 
