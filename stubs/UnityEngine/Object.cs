@@ -103,10 +103,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>
         /// A RectTransform among the types becomes the object's transform, as for UI objects.
         /// </summary>
