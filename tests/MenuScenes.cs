@@ -55,11 +55,8 @@ namespace Tests
         {
             Engine.NewScene("MainMenu");
             Build("Game: MainMenu\nView: SpriteRenderer\n" + Common + BoxButton(0, "MenuButton", "tag=" + buttonTag));
-            GameObject box = (GameObject)Object.Instantiate(Resources.Load("Box"));
-            box.tag = "Box";
-            box.GetComponent<Box>().Type = BoxType.Bad;
-            box.transform.position = new Vector3(4.0f, 0.0f);
-            return Find<MainMenu>("Game");
+            LevelScene.Box(BoxType.Bad, 4.0f, 0.0f);
+            return SceneTest.Find<MainMenu>("Game");
         }
 
         /// <summary>
@@ -73,7 +70,7 @@ namespace Tests
                 + "SoundSlider: SliderControl AudioSource\n" + Slider
                 + "Frame:\n" + BoxButton(1, "ClearData") + "  ClearDataDisabled:\n" + Indent(2, Banner)
                 + "Warning:\n" + Indent(1, Banner) + BoxButton(1, "YesButton") + BoxButton(1, "NoButton"));
-            Find<SliderControl>("SoundSlider").SoundSlider = true;
+            SceneTest.Find<SliderControl>("SoundSlider").SoundSlider = true;
             Place(("BackButton", -6, -4), ("MusicSlider", -5, 2), ("SoundSlider", -5, 0),
                 ("ClearData", 0, -2), ("YesButton", -2, -2), ("NoButton", 2, -2));
         }
@@ -129,7 +126,7 @@ WorldViews:
                 Place(("WorldView" + i, 2 * i, 0));
             }
             Place(("BackButton", -6, -4));
-            return Find<WorldSelect>("Game");
+            return SceneTest.Find<WorldSelect>("Game");
         }
 
         /// <summary>
@@ -206,11 +203,6 @@ WorldViews:
             {
                 GameObject.Find(place.Name).transform.position = new Vector3(place.X, place.Y);
             }
-        }
-
-        static T Find<T>(string name)
-        {
-            return GameObject.Find(name).GetComponent<T>();
         }
     }
 }

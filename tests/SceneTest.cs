@@ -55,7 +55,7 @@ namespace Tests
             return go;
         }
 
-        protected static T Find<T>(string path)
+        internal static T Find<T>(string path)
         {
             return GameObject.Find(path).GetComponent<T>();
         }

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, float>> Doomed = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> Messages = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> Messages = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static bool InFrame;
         internal static string SceneToLoad;
@@ -261,7 +261,7 @@ namespace UnityEngine
         internal static void Send(MonoBehaviour behaviour, string name, object value)
         {
             int count = value == null ? 0 : 1;
-            string key = behaviour.GetType().FullName + "." + name + count;
+            (Type, string, int) key = (behaviour.GetType(), name, count);
             if (!Messages.TryGetValue(key, out MethodInfo method))
             {
                 for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour) && method == null; type = type.BaseType)
