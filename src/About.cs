@@ -167,7 +167,6 @@ public class About : MenuBase
                 for (int i = 0; i < hits.Length; i++)
                 {
                     // A press counts only when both the down and the up land on the button.
-                    // PressedButton is not cleared, so a later release over the button also fires.
                     if (hits[i].collider.gameObject == BackButton && PressedButton == BackButton)
                     {
                         FadeTimer = 0.25f;
@@ -175,6 +174,9 @@ public class About : MenuBase
                         break;
                     }
                 }
+
+                // Cleared on every release, so a later release over the button needs a new press.
+                PressedButton = null;
             }
         }
     }

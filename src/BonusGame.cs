@@ -914,6 +914,10 @@ public class BonusGame : Game
                     Indicator.SetActive(true);
                     Indicator.transform.position = new Vector2(Tracker.transform.position.x, 150);
                 }
+                else
+                {
+                    Indicator.SetActive(false);
+                }
 
                 CurrentSpeed = Tracker.GetComponent<Rigidbody2D>().velocity.magnitude;
                 float Height = Tracker.transform.position.y - HorizonHeight;
@@ -1153,6 +1157,9 @@ public class BonusGame : Game
                     // fastest.
                     if (Speed > 0.12f && Speed > Current)
                     {
+                        // The old fastest becomes the runner-up.
+                        Second = Current;
+                        SecondFastestBox = FastestBox;
                         Current = Speed;
                         FastestBox = Boxes[i];
                     }

@@ -247,7 +247,8 @@ public class BoxButton : MonoBehaviour
 	public virtual void Update()
 	{
 		// While another box is selected this one stops reacting, so only one pop plays at a time.
-		if (Menu.Selection == null || (Menu.Selection != null && Menu.Selection == gameObject))
+		// Without a menu there is no selection, and the box still runs.
+		if (Menu == null || Menu.Selection == null || (Menu.Selection != null && Menu.Selection == gameObject))
 		{
 			SetPressed();
 

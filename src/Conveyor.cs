@@ -39,9 +39,12 @@ public class Conveyor : MonoBehaviour {
 			for (int count = 0; count < Segments.Length; count++)
 			{
 				if (Velocity < 0) {
-					// A negative Velocity mirrors the belt; it is never flipped back if Velocity
-					// later turns positive.
+					// A negative Velocity mirrors the belt, and a positive one after it flips it
+					// back.
 					transform.localScale = new Vector2(-1, 1);
+				}
+				else if (PreviousVelocity < 0) {
+					transform.localScale = new Vector2(1, 1);
 				}
 			}
 			PreviousVelocity = Velocity;
@@ -49,11 +52,11 @@ public class Conveyor : MonoBehaviour {
 
 		for (int count = 0; count < Touching.Count; count++)
 		{
-			Vector2 direction = Touching[count].transform.parent.transform.right;
+			Vector2 direction;
 			
 			// Touching holds the box body collider, so the Box tag and BoxBase are looked up on
-			// its parent.
-			if (Touching[count].transform.parent.tag == "Box")
+			// its parent. A root object, such as a wall, has none and is left alone.
+			if (Touching[count].transform.parent != null && Touching[count].transform.parent.tag == "Box")
 			{
 				Vector2 myDirection = Touching[count].transform.parent.GetComponent<BoxBase>().Direction;
 				

@@ -341,11 +341,10 @@ public class Face : MonoBehaviour
                             Vector2 Direction = TargetPosition - transform.position;
                             Direction.Normalize();
 
-                            // In this branch the mapping for x = -1 and y = 1 differs from the
-                            // Game branch above.
+                            // The same turns as in the Game branch above.
                             if (this.Direction.x == -1)
                             {
-                                Direction = new Vector2(Direction.y, Direction.x);
+                                Direction = new Vector2(-Direction.y, Direction.x);
                             }
                             if (this.Direction.x == 1)
                             {
@@ -353,7 +352,7 @@ public class Face : MonoBehaviour
                             }
                             if (this.Direction.y == 1)
                             {
-                                Direction = new Vector2(Direction.x, -Direction.y);
+                                Direction = new Vector2(-Direction.x, -Direction.y);
                             }
 
                             PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);

@@ -203,6 +203,9 @@ public class Game : MonoBehaviour
         canvas.SetActive(true);
 
         byte[] image = renderResult.EncodeToPNG();
+        // Both textures are released once the image is taken, so shots do not pile up.
+        Destroy(rt);
+        Destroy(renderResult);
         // The file is named after the scene and written by a relative path, so a second shot of
         // the same level replaces the first.
         File.WriteAllBytes(SceneManager.GetActiveScene().name + ".png", image);
@@ -933,6 +936,9 @@ public class Game : MonoBehaviour
                     // everything is still.
                     if (vel > .12f && vel > fastest)
                     {
+                        // The old fastest becomes the runner-up.
+                        secondFastest = fastest;
+                        SecondFastestBox = FastestBox;
                         fastest = vel;
                         FastestBox = this.Boxes[i];
                     }

@@ -345,8 +345,8 @@ public class LevelsViewer : MenuBase
 				PressedLevelView.GetComponent< LevelButton >().Flash();
 			}
 
-			// Raycasting
-			if( Input.GetMouseButtonDown( 0 ) )
+			// Raycasting. Taps during the fade out to a level or back change nothing.
+			if( !LevelSelected && !BackPressed && Input.GetMouseButtonDown( 0 ) )
 			{
 				Vector2 ClickPos = Camera.main.ScreenToWorldPoint( Input.mousePosition );
 				RaycastHit2D[] Hits = Physics2D.RaycastAll( ClickPos, new Vector2( 0.0f, 0.0f ), 0.01f );
@@ -392,7 +392,7 @@ public class LevelsViewer : MenuBase
 			}
 
 			// Button action.
-			if( Input.GetMouseButtonUp( 0 ) )
+			if( !LevelSelected && !BackPressed && Input.GetMouseButtonUp( 0 ) )
 			{
 				Vector2 ClickPos = Camera.main.ScreenToWorldPoint( Input.mousePosition );
 				RaycastHit2D[] Hits = Physics2D.RaycastAll( ClickPos, new Vector2( 0.0f, 0.0f ), 0.01f );
@@ -436,6 +436,11 @@ public class LevelsViewer : MenuBase
 					PressedLevelView = null;
 				}
 
+				// A release that starts no level, over nothing too, disarms the pressed level view.
+				if( !LevelSelected )
+				{
+					PressedLevelView = null;
+				}
 				PressedButton = null;
 			}				
 		}

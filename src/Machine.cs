@@ -22,13 +22,13 @@ public class Machine : MonoBehaviour
 		ButtonBottom = transform.Find( "ButtonBottom" ).gameObject;
 		Conveyor = transform.Find( "Conveyor" ).GetComponent< Conveyor >();
 		Conveyor.Speed = 1.0f;
+		CurrentPosition = transform.Find( "TouchDispenser" ).localPosition.y;
 	}
 	
 	// Update is called once per frame
 	void Update()
 	{
-		// NewPosition is clamped, but it is never written back to CurrentPosition or to the
-		// transform here.
+		// NewPosition is clamped, then kept and given to the dispenser, which rides up and down.
 		float NewPosition = CurrentPosition;
 		if( ButtonTopPressed )
 		{
@@ -60,6 +60,10 @@ public class Machine : MonoBehaviour
 		{
 			Conveyor.SetMultiplier( 0.0f );
 		}
+		CurrentPosition = NewPosition;
+		// Only y is driven, as the MachineAI drives its own dispenser.
+		Transform Dispenser = transform.Find( "TouchDispenser" );
+		Dispenser.localPosition = new Vector3( Dispenser.localPosition.x, CurrentPosition );
 
 		// Handle input.
 		if( Input.GetMouseButtonDown( 0 ) )

@@ -170,6 +170,9 @@ public class MainMenu : MenuBase
 
                 if (Velo > 0.12f && Velo > Velocity)
                 {
+                    // The old fastest becomes the runner-up.
+                    Velocity2 = Velocity;
+                    SecondFastestBox = FastestBox;
                     Velocity = Velo;
                     FastestBox = Boxes[i];
                 }

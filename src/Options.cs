@@ -349,6 +349,9 @@ public class Options : MenuBase
                         break;
                     }
                 }
+
+                // Cleared on every release, so a later release over a button needs a new press.
+                PressedButton = null;
             }
         }
 	}

@@ -107,12 +107,11 @@ public class WorldButton : MonoBehaviour
     void Update()
     {
         // Only an unlocked tile fades its lock. Each frame the lock's alpha and scale move 4%
-        // closer to zero, and the lock is hidden once the texture alpha reaches 0.
+        // closer to zero, and the lock is hidden once the texture alpha is down to 0.01.
         if (!Locked)
         {
-            // Lerp approaches zero without ever exactly reaching it. The switch to
-            // SetActive(false) therefore depends on float rounding finally bringing alpha to 0.
-            if (Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color.a > 0.0f)
+            // Lerp approaches zero without ever reaching it, so the fade stops at 0.01.
+            if (Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color.a > 0.01f)
             {
                 Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color = Color.Lerp(Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color, new Color(Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color.r,
                     Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color.g,
@@ -315,11 +314,13 @@ public class WorldButton : MonoBehaviour
 
     public void Unlock(bool animate)
     {
-        // With animate set, only Locked changes. Update fades the lock, but the labels and bars
-        // stay as SetData left them.
+        // With animate set, the labels and bars show as without it, but the lock keeps its size
+        // so that Update fades it out.
         if (animate)
         {
-            Locked = false;
+            Vector3 lockSize = Lock.transform.localScale;
+            Unlock(false);
+            Lock.transform.localScale = lockSize;
         }
 
         else

@@ -261,7 +261,8 @@ public class WorldSelect : MenuBase {
 				PressedWorldView.GetComponent<WorldButton>().Flash();
 			}
 
-	        if (Input.GetMouseButtonDown(0))
+			// Taps during the fade out to a world or back change nothing.
+	        if (!WorldSelected && !BackPressed && Input.GetMouseButtonDown(0))
 	        {
 				Vector2 Position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
@@ -283,7 +284,7 @@ public class WorldSelect : MenuBase {
 				}
 			}
 
-	        if (Input.GetMouseButtonUp(0))
+	        if (!WorldSelected && !BackPressed && Input.GetMouseButtonUp(0))
 	        {
 				Vector2 Position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
 

@@ -116,6 +116,10 @@ namespace Tests
             Assert.Equal(0, PlayerPrefs.GetInt("BonusGameStarCount"));
             Assert.Equal(1, PlayerPrefs.GetInt("BonusGameMaxPowerLevel"));
             Assert.Equal(1, PlayerPrefs.GetInt("BonusGameMagnetDistanceLevel"));
+
+            // The next run's stars draw from the range of the saved magnet level.
+            StartBonusLevel();
+            Assert.Equal(2.5f, Find<CircleCollider2D>("BonusStarPickup(Clone)").radius);
         }
 
         [Fact]

@@ -210,6 +210,11 @@ namespace Tests
                 Engine.Frames(2);
                 Assert.Equal(0, belt.GetFloat("Multiplier"));
             }
+            // Held, the top button raises the player's dispenser up to its limit.
+            Input.mousePosition = new Vector3(-8, 2);
+            Input.MouseHeld = true;
+            Engine.Frames(60);
+            Assert.Equal(2.2f, machine.transform.Find("TouchDispenser").localPosition.y);
         }
 
         [Fact]
@@ -224,6 +229,8 @@ namespace Tests
             Box side = Box(BoxType.Good, 4, 0);
             side.Direction = new Vector2(1, 0);
             Engine.Frame();
+            // A wall on the belt is a root object: the belt leaves it and drives the boxes.
+            conveyor.SendMessage("OnTriggerEnter2D", Wall<Wall>(WallType.Good, 0, -1).GetComponent<Collider2D>());
             foreach (Box box in new[] { down, up, side })
             {
                 conveyor.SendMessage("OnTriggerEnter2D", Collider(box));

@@ -15,12 +15,21 @@ namespace Tests
         {
             MainMenu menu = MenuScenes.MainMenu("PlayButton");
             GameObject box = GameObject.Find("Box(Clone)");
+            Box green = LevelScene.Box(BoxType.Good, 6.0f, 0.0f);
             Engine.Frames(FadeFrames);
+
+            // The faces follow the fastest box and the runner-up, wherever each comes in the list.
+            LevelScene.Body(box.transform).velocity = new Vector2(1.0f, 0.0f);
+            LevelScene.Body(green).velocity = new Vector2(2.0f, 0.0f);
+            Engine.Frame();
+            Assert.Equal((green.gameObject, box), (menu.FastestBox, menu.SecondFastestBox));
+            LevelScene.Body(box.transform).velocity = Vector2.zero;
+            LevelScene.Body(green).velocity = Vector2.zero;
 
             Tap(4.0f, 0.0f); // the red box: it shrinks, poofs and goes
             Engine.Frames(45);
             Assert.True(box == null);
-            Assert.Empty(menu.Boxes);
+            Assert.Equal(new[] { green.gameObject }, menu.Boxes);
 
             SpriteRenderer fader = Find<SpriteRenderer>("Fader");
             Tap(0.0f, 0.0f); // Play: a 1.2 s pause, then the fade out
@@ -105,7 +114,14 @@ namespace Tests
             Engine.Frames(FadeFrames);
             Assert.Equal("4/336", Find<TextMesh>("Stars/Text").text);
             Assert.Equal("4/48", Find<TextMesh>("WorldView1/StarText").text);
-            Assert.True(Find<WorldButton>("WorldView2").Locked);
+            WorldButton world2 = Find<WorldButton>("WorldView2");
+            Assert.True(world2.Locked);
+            // An animated unlock shows the labels and the full bar at once while the lock fades.
+            world2.Unlock(true);
+            Engine.Frame();
+            Assert.True(world2.transform.Find("WorldText").gameObject.activeSelf);
+            Assert.Equal(1.0f, world2.transform.Find("FillerLight").localScale.x);
+            Assert.True(world2.transform.Find("Lock").localScale.x > 0.9f);
 
             TapAndWait(4.0f, 0.0f, FadeFrames); // world 2
             Assert.Equal("market://details?id=com.example.gorb", Application.OpenedURL);
@@ -132,6 +148,12 @@ namespace Tests
             Assert.True(Part<SpriteRenderer>(2, "Star1").enabled);
             Assert.False(Part<SpriteRenderer>(2, "Star2").enabled);
 
+            // A level starts only when both the press and the release land on its view.
+            Drag(2.0f, 0.0f, 30.0f);
+            Drag(30.0f, 0.0f, 2.0f);
+            Engine.Frames(FadeFrames);
+            Assert.Equal("LevelSelect", ActiveScene);
+
             Transform levels = GameObject.Find("LevelViews").transform;
             Tap(4.0f, -3.0f); // Next: the page eases out to the left, then in from the right
             Engine.Frames(3);
@@ -145,7 +167,8 @@ namespace Tests
             Assert.False(Part<LevelButton>(5, "").Locked);
             Assert.True(Part<LevelButton>(6, "").Locked);
 
-            TapAndWait(6.0f, 0.0f, FadeFrames); // the third view: level 9, open
+            Tap(6.0f, 0.0f); // the third view: level 9, open
+            TapAndWait(12.0f, 0.0f, FadeFrames); // the locked level 12, during the fade out
             Assert.Equal("9", ActiveScene);
 
             MenuScenes.LevelSelect();

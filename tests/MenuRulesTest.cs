@@ -139,6 +139,17 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ABoxButtonInASceneWhoseGameIsNoMenuStillRunsAndGoesOnceOutOfBounds()
+        {
+            LevelScene.Level(1);
+            GameObject button = MenuScenes.Build(MenuScenes.BoxButton(0, "Box", "tag=BoxButton"));
+            Engine.Frame();
+            button.transform.Find("Body").SendMessage("OnTriggerExit2D", Build("Bounds: BoxCollider2D").GetComponent<Collider2D>());
+            Engine.Frames(60);
+            Assert.True(button == null);
+        }
+
         static (int, int, float, float, int, bool) Settings()
         {
             return (ApplicationData.CurrentPage, ApplicationData.CurrentWorld, ApplicationData.SoundValue,

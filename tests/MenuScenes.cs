@@ -151,7 +151,7 @@ WorldViews:
         /// <summary>
         /// A box button: the tappable Body with its label and outline, and the two poofs.
         /// </summary>
-        static string BoxButton(int depth, string name, string extra = "")
+        public static string BoxButton(int depth, string name, string extra = "")
         {
             return Indent(depth, name + ": BoxButton " + extra + @"
   Body: Rigidbody2D BoxCollider2D OutOfBounds

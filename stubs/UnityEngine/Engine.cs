@@ -218,9 +218,9 @@ namespace UnityEngine
                 }
                 go.transform.parent = null;
             }
-            else
+            else if (obj is Component part)
             {
-                ((Component)obj).gameObject.Components.Remove((Component)obj);
+                part.gameObject.Components.Remove(part);
             }
             obj.Destroyed = true;
         }
