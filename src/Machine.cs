@@ -5,6 +5,7 @@ public class Machine : MonoBehaviour
 {
 	GameObject ButtonTop, ButtonBottom;
 	Conveyor Conveyor;
+	Transform Dispenser;
 
 	float CurrentPosition;
 
@@ -22,7 +23,8 @@ public class Machine : MonoBehaviour
 		ButtonBottom = transform.Find( "ButtonBottom" ).gameObject;
 		Conveyor = transform.Find( "Conveyor" ).GetComponent< Conveyor >();
 		Conveyor.Speed = 1.0f;
-		CurrentPosition = transform.Find( "TouchDispenser" ).localPosition.y;
+		Dispenser = transform.Find( "TouchDispenser" );
+		CurrentPosition = Dispenser.localPosition.y;
 	}
 	
 	// Update is called once per frame
@@ -62,7 +64,6 @@ public class Machine : MonoBehaviour
 		}
 		CurrentPosition = NewPosition;
 		// Only y is driven, as the MachineAI drives its own dispenser.
-		Transform Dispenser = transform.Find( "TouchDispenser" );
 		Dispenser.localPosition = new Vector3( Dispenser.localPosition.x, CurrentPosition );
 
 		// Handle input.
