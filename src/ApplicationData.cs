@@ -285,7 +285,7 @@ public static class ApplicationData
         // entries, or the index throws.
         int Count = 24;
 
-        int SecondCount = 0;
+        int StarsCollected = 0;
 
         for (int i = 0; i < 8; i++)
         {
@@ -309,24 +309,24 @@ public static class ApplicationData
 
                         if (Bounces != 99)
                         {
-                            SecondCount++;
+                            StarsCollected++;
                         }
 
                         if (Bounces <= LevelData[ID].Par)
                         {
-                            SecondCount++;
+                            StarsCollected++;
                         }
 
                         if (HoleIn == 1)
                         {
-                            SecondCount++;
+                            StarsCollected++;
                         }
                     }
                 }
             }
 
-            WorldData[i].TotalStarsCollected = SecondCount;
-            SecondCount = 0;
+            WorldData[i].TotalStarsCollected = StarsCollected;
+            StarsCollected = 0;
         }
     }
 
@@ -339,7 +339,7 @@ public static class ApplicationData
             int TotalStars = 0;
             int Count = 24;
 
-            int SecondCount = 0;
+            int StarsCollected = 0;
 
             for (int i = 0; i < 8; i++)
             {
@@ -367,17 +367,17 @@ public static class ApplicationData
 
                             if (Bounces != 99)
                             {
-                                SecondCount++;
+                                StarsCollected++;
                             }
 
                             if (Bounces <= LevelData[ID].Par)
                             {
-                                SecondCount++;
+                                StarsCollected++;
                             }
 
                             if (HoleIn == 1)
                             {
-                                SecondCount++;
+                                StarsCollected++;
                             }
                         }
                     }
@@ -385,7 +385,7 @@ public static class ApplicationData
 
                 WorldData Data = new WorldData(i + 1);
                 Data.TotalStars = TotalStars;
-                Data.TotalStarsCollected = SecondCount;
+                Data.TotalStarsCollected = StarsCollected;
 
                 // World 1 is always open. Worlds 2 to 7 need 999 stars. World 8 needs that world's
                 // own full star total.
@@ -402,7 +402,7 @@ public static class ApplicationData
 
                 // Both counters reset here, so each WorldData holds only its own world's figures.
                 TotalStars = 0;
-                SecondCount = 0;
+                StarsCollected = 0;
             }
         }
     }

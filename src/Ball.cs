@@ -69,7 +69,7 @@ public class Ball : BoxBase {
 	/// run only while BorderGO is unset, so Init works even before Start has run.
 	/// </summary>
 	public override bool Init () {
-		bool ret = false;
+		bool changed = false;
 		if (BorderGO == null) {
 			BodyGO = transform.Find ("Body").gameObject;
 			BackgroundGO = BodyGO.transform.Find ("Background").gameObject;
@@ -113,9 +113,9 @@ public class Ball : BoxBase {
 		Border3GO.GetComponent <SpriteRenderer> ().color = Color.Lerp (Color.black, col, 0.1f);
 
 		// This compares the new colour with the colour still on the renderer, so it has to run
-		// before line 111 overwrites it.
+		// before the renderer colour is overwritten below.
 		if (col != SpriteRenderer.color) {
-			ret = true;
+			changed = true;
 		}
 
 		SpriteRenderer.color = col;
@@ -144,14 +144,14 @@ public class Ball : BoxBase {
 
 		if (rot != transform.rotation.eulerAngles.z) {
 			transform.rotation = Quaternion.Euler (new Vector3(0, 0, rot));
-			ret = true;
+			changed = true;
 		}
 
-		CircleCollider2D col2 = BodyGO.GetComponent<CircleCollider2D> ();
-		if (col2 != null) {
+		CircleCollider2D collider = BodyGO.GetComponent<CircleCollider2D> ();
+		if (collider != null) {
 			CalcRadius ();
 			// The collider reaches 0.025 past the drawn edge, so width 2 gives radius 1.025.
-			col2.radius = (Width / 2) + 0.025f;
+			collider.radius = (Width / 2) + 0.025f;
 		}
 
 		// Thinner rings for small balls and thicker ones for large balls. At width 0.5 the
@@ -194,12 +194,12 @@ public class Ball : BoxBase {
 		Face.SetColor (col);
 			
 		// Uses the collider radius, so mass grows with area: width 1 gives radius 0.525 and mass
-		// about 0.866. If the body has no CircleCollider2D, col2 is null here and this line
+		// about 0.866. If the body has no CircleCollider2D, collider is null here and this line
 		// throws.
-		RigidBody2D.mass = Mathf.PI * (col2.radius * col2.radius);
+		RigidBody2D.mass = Mathf.PI * (collider.radius * collider.radius);
 		Mass = RigidBody2D.mass;
 
-		return ret;
+		return changed;
 	}
 
 	// Update is called once per frame

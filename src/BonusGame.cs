@@ -1146,8 +1146,8 @@ public class BonusGame : Game
                     RemovedLocation = Vector3.zero;
                 }
                 //Find fastest box
-                float Current = 0;
-                float Second = 0;
+                float FastestSpeed = 0;
+                float SecondFastestSpeed = 0;
                 FastestBox = null;
                 SecondFastestBox = null;
                 for (int i = 0; i < Boxes.Count; i++)
@@ -1155,17 +1155,17 @@ public class BonusGame : Game
                     float Speed = Boxes[i].transform.Find("Body").GetComponent<Rigidbody2D>().velocity.magnitude;
                     // Boxes at or below 0.12 speed count as resting and are never picked as
                     // fastest.
-                    if (Speed > 0.12f && Speed > Current)
+                    if (Speed > 0.12f && Speed > FastestSpeed)
                     {
                         // The old fastest becomes the runner-up.
-                        Second = Current;
+                        SecondFastestSpeed = FastestSpeed;
                         SecondFastestBox = FastestBox;
-                        Current = Speed;
+                        FastestSpeed = Speed;
                         FastestBox = Boxes[i];
                     }
-                    else if (Speed > 0.12f && Speed > Second)
+                    else if (Speed > 0.12f && Speed > SecondFastestSpeed)
                     {
-                        Second = Speed;
+                        SecondFastestSpeed = Speed;
                         SecondFastestBox = Boxes[i];
                     }
                 }

@@ -41,22 +41,22 @@ public class BonusStarPickup : MonoBehaviour {
         // Pickedup guards against scoring the same star twice on repeated trigger entries.
         if(other.gameObject.layer == LayerMask.NameToLayer("BonusBox") && Pickedup == false)
         {
-            // Higher-value stars give a larger move boost: 1 gives 0.8, 2 gives 1, 3 gives 1.2;
-            // other values keep 0.8.
-            float bonusMoveUpdate = 0.8f;
+            // Higher-value stars play the pickup sound at a higher pitch: 1 gives 0.8, 2 gives 1, 3
+            // gives 1.2; other values keep 0.8.
+            float pitch = 0.8f;
             if (Value == 1)
             {
-                bonusMoveUpdate = 0.8f;
+                pitch = 0.8f;
             }
             if (Value == 2)
             {
-                bonusMoveUpdate = 1f;
+                pitch = 1f;
             }
             if (Value == 3)
             {
-                bonusMoveUpdate = 1.2f;
+                pitch = 1.2f;
             }
-            Game.SetStarPickedUp(bonusMoveUpdate, Value);
+            Game.SetStarPickedUp(pitch, Value);
             Pickedup = true;
             ParticleSystem.gameObject.SetActive(true);
         }

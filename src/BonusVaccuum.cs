@@ -33,9 +33,9 @@ public class BonusVaccuum : MonoBehaviour {
     {
         if(Game.Done == false && Tracker != null)
         {
-            Vector3 directionLengthNoneZero = Tracker.transform.position - transform.position;
-            Vector3 direction = directionLengthNoneZero;                                
-            float magnitude = directionLengthNoneZero.magnitude;
+            Vector3 offset = Tracker.transform.position - transform.position;
+            Vector3 direction = offset;                                
+            float magnitude = offset.magnitude;
             direction.Normalize();
             // Within one unit it snaps to the box, which also skips dividing by a near-zero
             // distance.

@@ -58,16 +58,16 @@ public class Conveyor : MonoBehaviour {
 			// its parent. A root object, such as a wall, has none and is left alone.
 			if (Touching[count].transform.parent != null && Touching[count].transform.parent.tag == "Box")
 			{
-				Vector2 myDirection = Touching[count].transform.parent.GetComponent<BoxBase>().Direction;
+				Vector2 boxDirection = Touching[count].transform.parent.GetComponent<BoxBase>().Direction;
 				
 				direction = transform.right;
 				// Boxes pushed up move opposite to the belt direction.
-				if (myDirection.y == 1) {
+				if (boxDirection.y == 1) {
 					direction *= -1;
 				}
 				
 				// Boxes with any sideways push are left alone by the belt.
-				if (myDirection.x != 0) {
+				if (boxDirection.x != 0) {
 					continue;
 				}
 

@@ -113,14 +113,14 @@ public class Dispenser : MonoBehaviour
             SmokeRate = Mathf.Lerp(SmokeRate, 0, 0.016f);
             // EmissionModule is a struct that wraps the live system, so setting rate through the
             // copy still changes the particle system.
-            ParticleSystem.EmissionModule EM = Chimney1P1.GetComponent<ParticleSystem>().emission;
-            EM.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
-            EM = Chimney1P2.GetComponent<ParticleSystem>().emission;
-            EM.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
-            EM = Chimney2P1.GetComponent<ParticleSystem>().emission;
-            EM.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
-            EM = Chimney2P2.GetComponent<ParticleSystem>().emission;
-            EM.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
+            ParticleSystem.EmissionModule Emission = Chimney1P1.GetComponent<ParticleSystem>().emission;
+            Emission.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
+            Emission = Chimney1P2.GetComponent<ParticleSystem>().emission;
+            Emission.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
+            Emission = Chimney2P1.GetComponent<ParticleSystem>().emission;
+            Emission.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
+            Emission = Chimney2P2.GetComponent<ParticleSystem>().emission;
+            Emission.rate = new ParticleSystem.MinMaxCurve(SmokeRate);
         }
         else
         {
@@ -141,19 +141,19 @@ public class Dispenser : MonoBehaviour
             // yellow. For example, 0.75 gives an even mix of yellow and green.
             float HealthPercentage = BarValue / 0.81f;
 
-            Color C = Color.green;
+            Color BarColor = Color.green;
             if (HealthPercentage > 0.5f)
             {
-                C = Color.Lerp(Color.yellow, Color.green, (HealthPercentage - 0.5f) / 0.5f);
+                BarColor = Color.Lerp(Color.yellow, Color.green, (HealthPercentage - 0.5f) / 0.5f);
             }
             else
             {
-                C = Color.Lerp(Color.red, Color.yellow, (HealthPercentage) / 0.5f);
+                BarColor = Color.Lerp(Color.red, Color.yellow, (HealthPercentage) / 0.5f);
             }
 
 
-            Bar.GetComponent<SpriteRenderer>().color = C;
-            BarBackground.GetComponent<SpriteRenderer>().color = new Color(C.r, C.g, C.b, 0.5f);
+            Bar.GetComponent<SpriteRenderer>().color = BarColor;
+            BarBackground.GetComponent<SpriteRenderer>().color = new Color(BarColor.r, BarColor.g, BarColor.b, 0.5f);
 
 
             // Only the x scale follows BarValue, so the bar shrinks along its width.

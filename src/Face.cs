@@ -211,12 +211,12 @@ public class Face : MonoBehaviour
                 if (Game.Touched != null)
                 {
 
-                    Vector2 Direction = Game.Touched.transform.position - transform.position;
-                    Direction.Normalize();
+                    Vector2 LookDirection = Game.Touched.transform.position - transform.position;
+                    LookDirection.Normalize();
                     // The pupil offset is the unit direction times 0.15. A touch straight to the
                     // right puts the pupil at (0.15, 0).
-                    PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
-                    PupilPositionRight = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
+                    PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                    PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
                 }
                 else
                 {
@@ -248,8 +248,8 @@ public class Face : MonoBehaviour
 
                         if (TargetPosition != Vector3.zero)
                         {
-                            Vector2 Direction = TargetPosition - transform.position;
-                            Direction.Normalize();
+                            Vector2 LookDirection = TargetPosition - transform.position;
+                            LookDirection.Normalize();
 
                             // These turn the world direction into the frame of a face that is
                             // rotated by the box's Direction. For x = -1 the vector turns 90
@@ -257,19 +257,19 @@ public class Face : MonoBehaviour
                             // degrees.
                             if (this.Direction.x == -1)
                             {
-                                Direction = new Vector2(-Direction.y, Direction.x);
+                                LookDirection = new Vector2(-LookDirection.y, LookDirection.x);
                             }
                             if (this.Direction.x == 1)
                             {
-                                Direction = new Vector2(Direction.y, -Direction.x);
+                                LookDirection = new Vector2(LookDirection.y, -LookDirection.x);
                             }
                             if (this.Direction.y == 1)
                             {
-                                Direction = new Vector2(-Direction.x, -Direction.y);
+                                LookDirection = new Vector2(-LookDirection.x, -LookDirection.y);
                             }
 
-                            PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
-                            PupilPositionRight = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
+                            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
                         }
                         else
                         {
@@ -309,10 +309,10 @@ public class Face : MonoBehaviour
                 if (Menu.Touched != null)
                 {
 
-                    Vector2 Direction = Menu.Touched.transform.position - transform.position;
-                    Direction.Normalize();
-                    PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
-                    PupilPositionRight = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
+                    Vector2 LookDirection = Menu.Touched.transform.position - transform.position;
+                    LookDirection.Normalize();
+                    PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                    PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
                 }
                 else
                 {
@@ -338,25 +338,25 @@ public class Face : MonoBehaviour
 
                         if (TargetPosition != Vector3.zero)
                         {
-                            Vector2 Direction = TargetPosition - transform.position;
-                            Direction.Normalize();
+                            Vector2 LookDirection = TargetPosition - transform.position;
+                            LookDirection.Normalize();
 
                             // The same turns as in the Game branch above.
                             if (this.Direction.x == -1)
                             {
-                                Direction = new Vector2(-Direction.y, Direction.x);
+                                LookDirection = new Vector2(-LookDirection.y, LookDirection.x);
                             }
                             if (this.Direction.x == 1)
                             {
-                                Direction = new Vector2(Direction.y, -Direction.x);
+                                LookDirection = new Vector2(LookDirection.y, -LookDirection.x);
                             }
                             if (this.Direction.y == 1)
                             {
-                                Direction = new Vector2(-Direction.x, -Direction.y);
+                                LookDirection = new Vector2(-LookDirection.x, -LookDirection.y);
                             }
 
-                            PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
-                            PupilPositionRight = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
+                            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
                         }
                         else
                         {
@@ -413,10 +413,10 @@ public class Face : MonoBehaviour
         }
         else
         {
-            Vector2 Direction = position - this.transform.position;
-            Direction.Normalize();
-            PupilPositionLeft = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
-            PupilPositionRight = new Vector3(Direction.x * (0.15f), Direction.y * (0.15f), 1);
+            Vector2 LookDirection = position - this.transform.position;
+            LookDirection.Normalize();
+            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
         }
         
     }

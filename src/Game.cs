@@ -1327,8 +1327,8 @@ public class Game : MonoBehaviour
 
         if (PlayerPrefs.HasKey(key))
         {
-            string newData = PlayerPrefs.GetString(key);
-            string[] pieces = newData.Split(',');
+            string savedData = PlayerPrefs.GetString(key);
+            string[] pieces = savedData.Split(',');
 
             if (pieces.Length == 2)
             {

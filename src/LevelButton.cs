@@ -151,12 +151,12 @@ public class LevelButton : MonoBehaviour
             BestText.SetActive(true);
             LevelText.SetActive(true);
             SubTitle.SetActive(true);
-            Color alpha = Lock.transform.Find("Texture")
+            Color lockColor = Lock.transform.Find("Texture")
             .GetComponent<SpriteRenderer>().color;
 
             // Fade and shrink move 4% of the remaining gap per frame, so their speed depends on
             // frame rate. After 60 frames, about 0.086 of the starting alpha and scale remains.
-            if (alpha.a > 0f)
+            if (lockColor.a > 0f)
             {
                 Lock.transform.Find("Texture").GetComponent<SpriteRenderer>().color
                   = Color.Lerp(Lock.transform.Find("Texture")
@@ -266,16 +266,16 @@ public class LevelButton : MonoBehaviour
         // and a non-numeric field makes int.Parse throw.
         if (PlayerPrefs.HasKey(level.Index.ToString()) == true)
         {
-            string s = PlayerPrefs.GetString(level.Index.ToString());
-            string[] splits = s.Split(',');
+            string savedData = PlayerPrefs.GetString(level.Index.ToString());
+            string[] splits = savedData.Split(',');
 
             if (splits.Length == 2)
             {
                 Best = int.Parse(splits[0]);
-                int starcount = int.Parse(splits[1]);
+                int starBonus = int.Parse(splits[1]);
 
                 // Only a flag of exactly 1 counts as collected.
-                if(starcount == 1)
+                if(starBonus == 1)
                 {
                     StarCollected = true;
                 }
@@ -394,10 +394,10 @@ public class LevelButton : MonoBehaviour
 
         // The bottom filler is the current colour with brightness lowered by 0.2. A brightness
         // under 0.2 goes negative, and ToColor clamps it to black.
-        HSBColor c = new HSBColor(ApplicationData.CurrentColor);
+        HSBColor hsb = new HSBColor(ApplicationData.CurrentColor);
         FillerTop.color = ApplicationData.CurrentColor;
-        c.b -= 0.2f;
-        FillerBottom.color = c.ToColor();
+        hsb.b -= 0.2f;
+        FillerBottom.color = hsb.ToColor();
         // Reset first so a button given new data does not keep an earlier highlight.
         Background.color = Color.white;
 

@@ -34,21 +34,21 @@ public class MachineAI : MonoBehaviour
         MoveDown = false;
         Fire = false;
 
-        bool InRange = false;
+        bool InFiringRange = false;
 
         float Y = TouchDispenser.transform.localPosition.y;
-        float Y2 = Player.transform.localPosition.y;
+        float PlayerY = Player.transform.localPosition.y;
 
         // Firing window for the decision: dispenser between 1.0 below and 0.5 above the player's
         // dispenser. With the player at 0, it fires for Y in (-1, 0.5). The public InRange field
         // is not set here.
-        if ((Y2 + 0.5f) > Y &&
-            (Y2 - 1.0f) < Y)
+        if ((PlayerY + 0.5f) > Y &&
+            (PlayerY - 1.0f) < Y)
         {
-            InRange = true;
+            InFiringRange = true;
         }
 
-        if(InRange)
+        if(InFiringRange)
         {
             Fire = true;
             Duration = 1.4f;
@@ -67,17 +67,17 @@ public class MachineAI : MonoBehaviour
             }
             else
             {
-                int Going = Random.Range(0, 3);
+                int Choice = Random.Range(0, 3);
 
-                if(Going == 0)
+                if(Choice == 0)
                 {
                     MoveUp = true;
                 }
-                else if(Going == 1)
+                else if(Choice == 1)
                 {
                     MoveDown = true;
                 }
-                else if(Going == 2)
+                else if(Choice == 2)
                 {
                     Fire = true;
                 }
@@ -92,12 +92,12 @@ public class MachineAI : MonoBehaviour
 	void Update ()
     {
         float Y = TouchDispenser.transform.localPosition.y;
-        float Y2 = Player.transform.localPosition.y;
+        float PlayerY = Player.transform.localPosition.y;
 
         // This band is wider than the one Move uses and is exposed for other code to read. With
         // the player at 0, InRange holds for Y in (-3.5, 0.4).
-        if((Y2+3.5f) > Y &&
-            (Y2 - 0.4f) < Y)
+        if((PlayerY+3.5f) > Y &&
+            (PlayerY - 0.4f) < Y)
         {
             InRange = true;
         }

@@ -153,8 +153,8 @@ public class MainMenu : MenuBase
 
             // Recomputed every frame. Speeds at or below 0.12 count as resting, so both fields
             // stay null when everything is still. Destroyed boxes are skipped.
-            float Velocity = 0.0f;
-            float Velocity2 = 0.0f;
+            float FastestSpeed = 0.0f;
+            float SecondFastestSpeed = 0.0f;
             FastestBox = null;
             SecondFastestBox = null;
 
@@ -165,20 +165,20 @@ public class MainMenu : MenuBase
                     continue;
                 }
 
-                float Velo = Boxes[i].transform.Find("Body")
+                float Speed = Boxes[i].transform.Find("Body")
                     .GetComponent<Rigidbody2D>().velocity.magnitude;
 
-                if (Velo > 0.12f && Velo > Velocity)
+                if (Speed > 0.12f && Speed > FastestSpeed)
                 {
                     // The old fastest becomes the runner-up.
-                    Velocity2 = Velocity;
+                    SecondFastestSpeed = FastestSpeed;
                     SecondFastestBox = FastestBox;
-                    Velocity = Velo;
+                    FastestSpeed = Speed;
                     FastestBox = Boxes[i];
                 }
-                else if (Velo > 0.12f && Velo > Velocity2)
+                else if (Speed > 0.12f && Speed > SecondFastestSpeed)
                 {
-                    Velocity2 = Velo;
+                    SecondFastestSpeed = Speed;
                     SecondFastestBox = Boxes[i];
                 }
             }

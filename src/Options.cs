@@ -139,12 +139,12 @@ public class Options : MenuBase
 
     void SetMusicVolume()
     {
-        bool Playing = MusicPlayer.GetComponent<AudioSource>().volume == 0.0f ? true : false;
+        bool Muted = MusicPlayer.GetComponent<AudioSource>().volume == 0.0f;
 
         MusicPlayer.GetComponent<AudioSource>().volume
             = MusicSlider.Normalized;
 
-        if(Playing)
+        if(Muted)
         {
             MusicPlayer.GetComponent<AudioSource>().Play();
         }

@@ -46,15 +46,15 @@ public class OutOfBoundsShapeShifter : MonoBehaviour
 				
 				if(hitVelocity.magnitude > 1.0f)
 				{
-					float pitch = hitVelocity.magnitude;
+					float force = hitVelocity.magnitude;
 					
-					// Speed maps to pitch with 8 as full pitch. For example, speed 4 gives 0.5,
+					// Speed maps to force with 8 as full force. For example, speed 4 gives 0.5,
 					// and anything at 8 or above gives 1.
-					pitch /= 8f;
+					force /= 8f;
 					
-					pitch = Mathf.Clamp(pitch, 0f, 1f);
+					force = Mathf.Clamp(force, 0f, 1f);
 					
-					gameObject.GetComponent<ShapeShifterBase>().PlayHitSound(pitch);
+					gameObject.GetComponent<ShapeShifterBase>().PlayHitSound(force);
 					
 					HitTimer = HITTIMER;
 				}			

@@ -69,12 +69,12 @@ public class Pool<T> where T : new() {
 	/// <summary>
 	/// Returns a specified NODE.
 	/// </summary>
-	/// <param name="item">The item to return.</param>
-	public void Return(Node item) {
+	/// <param name="node">The node to return.</param>
+	public void Return(Node node) {
 		// Both checks must pass, so returning the same node twice enqueues its index only once.
-		if(item.Active && Nodes[item.NodeIndex].Active) {
-			Nodes[item.NodeIndex].Active = false;
-			Available.Enqueue(item.NodeIndex);
+		if(node.Active && Nodes[node.NodeIndex].Active) {
+			Nodes[node.NodeIndex].Active = false;
+			Available.Enqueue(node.NodeIndex);
 		}
 	}
 }

@@ -31,28 +31,28 @@ public class Rope : MonoBehaviour
 	/// </summary>
 	void DrawLine()
 	{
-		Material m = Resources.Load("RopeMaterial",typeof (Material)) as Material;
-		Material m2 = Resources.Load("RopeMaterialBlack",typeof (Material)) as Material;
+		Material material = Resources.Load("RopeMaterial",typeof (Material)) as Material;
+		Material outlineMaterial = Resources.Load("RopeMaterialBlack",typeof (Material)) as Material;
 		for(int i = 0; i < RopeNodes.Length; i++)
 		{
-			LineRenderer lR = RopeNodes[i].gameObject.AddComponent<LineRenderer>();
-			lR.SetWidth(0.055f, 0.055f);
-			lR.material = m;
-			lR.sortingOrder = 3000;
-			lR.sortingLayerName = "Rope";
-			lR.SetPosition(0, RopeNodes[i].transform.GetComponent<HingeJoint2D>().connectedBody.position);
-			lR.SetPosition(1, RopeNodes[i].position);
+			LineRenderer line = RopeNodes[i].gameObject.AddComponent<LineRenderer>();
+			line.SetWidth(0.055f, 0.055f);
+			line.material = material;
+			line.sortingOrder = 3000;
+			line.sortingLayerName = "Rope";
+			line.SetPosition(0, RopeNodes[i].transform.GetComponent<HingeJoint2D>().connectedBody.position);
+			line.SetPosition(1, RopeNodes[i].position);
 		}
 		
 		for(int i = 0; i < RopeNodes.Length-1; i++)
 		{
-			LineRenderer lR = RopeNodes[i].transform.Find("Background").gameObject.AddComponent<LineRenderer>();
-			lR.SetWidth(0.11f, 0.11f);
-			lR.material = m2;
-			lR.sortingOrder = 2999;
-			lR.sortingLayerName = "Rope";
-			lR.SetPosition(0, RopeNodes[i].position);
-			lR.SetPosition(1, RopeNodes[i+1].position);
+			LineRenderer line = RopeNodes[i].transform.Find("Background").gameObject.AddComponent<LineRenderer>();
+			line.SetWidth(0.11f, 0.11f);
+			line.material = outlineMaterial;
+			line.sortingOrder = 2999;
+			line.sortingLayerName = "Rope";
+			line.SetPosition(0, RopeNodes[i].position);
+			line.SetPosition(1, RopeNodes[i+1].position);
 		}
 	}
 	

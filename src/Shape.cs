@@ -90,64 +90,60 @@ public class Shape : BoxBase
 		// A Direction outside these eight exact vectors keeps the current z rotation. (0,-1) is
 		// 0°, and the angle goes up in 90° steps through (1,0), (0,1), (-1,0), with the diagonals
 		// in between.
-		var a = 0f;
-		
-		Quaternion rot = transform.rotation;
-		Vector3 eulers = rot.eulerAngles;
-		a = eulers.z;
+		float angle = transform.rotation.eulerAngles.z;
 		
 		if(Direction == new Vector2(-1,0))
 		{
-			a = 270f;
+			angle = 270f;
 		}
 		
 		else if(Direction == new Vector2(1,0))
 		{
-			a = 90f;
+			angle = 90f;
 		}
 		
 		else if(Direction == new Vector2(0,1))
 		{
-			a = 180f;
+			angle = 180f;
 		}
 		
 		else if(Direction == new Vector2(0,-1))
 		{
-			a = 0f;
+			angle = 0f;
 		}
 		
 		else if(Direction == new Vector2(-1,-1))
 		{
-			a = 315f;
+			angle = 315f;
 		}
 		
 		else if(Direction == new Vector2(-1,1))
 		{
-			a = 225f;
+			angle = 225f;
 		}
 		
 		else if(Direction == new Vector2(1,-1))
 		{
-			a = 45f;
+			angle = 45f;
 		}
 		
 		else if(Direction == new Vector2(1,1))
 		{
-			a = 135f;
+			angle = 135f;
 		}
 		
-		if(a != transform.rotation.eulerAngles.z)
+		if(angle != transform.rotation.eulerAngles.z)
 		{
-			transform.rotation = Quaternion.Euler(new Vector3(0,0,a));
+			transform.rotation = Quaternion.Euler(new Vector3(0,0,angle));
 			changed = true;
 		}
 		
-		BoxCollider2D c = BodyGO.GetComponent<BoxCollider2D>();
+		BoxCollider2D collider = BodyGO.GetComponent<BoxCollider2D>();
 		
-		if(c != null)
+		if(collider != null)
 		{
 			// The collider is 0.006 larger than the box on each axis.
-			c.size = new Vector2(Width + 0.006f,Height + 0.006f);
+			collider.size = new Vector2(Width + 0.006f,Height + 0.006f);
 		}
 		
 		// The layers nest outward. With Width 1 and BorderSize 1, Background is 0.95, Border2
@@ -157,29 +153,29 @@ public class Shape : BoxBase
 		BorderGO.transform.localScale = new Vector3(Width + 0.15f * BorderSize,Height + 0.15f * BorderSize,1f);
 		Border3GO.transform.localScale = new Vector3(Width + 0.25f * BorderSize,Height + 0.25f * BorderSize,1f);
 		
-		Color tColor = Color.black;
+		Color faceColor = Color.black;
 		
 		if(Type == BoxType.Bad)
 		{
-			tColor = ApplicationData.Orange;
+			faceColor = ApplicationData.Orange;
 		}
 
 		if(Type == BoxType.Good)
 		{
-			tColor = ApplicationData.Green;
+			faceColor = ApplicationData.Green;
 		}
 		
 		if(Type == BoxType.Neutral)
 		{
-			tColor = ApplicationData.Blue;
+			faceColor = ApplicationData.Blue;
 		}
 		
 		if(Type == BoxType.Solid)
 		{
-			tColor = ApplicationData.Red;
+			faceColor = ApplicationData.Red;
 		}
 		
-		Face.SetColor(tColor);
+		Face.SetColor(faceColor);
 		
 		// Mass is the area of a circle whose diameter is Width, and Height is ignored. For
 		// example, Width 2 gives π ≈ 3.14.

@@ -262,20 +262,20 @@ public class ShapeShifterBase : MonoBehaviour
 
         // Each of the eight unit directions maps to a fixed z angle, for example (0,-1) to 0 and
         // (1,0) to 90. Any other Direction, including zero, keeps the current rotation.
-        float value = transform.rotation.eulerAngles.z;
+        float angle = transform.rotation.eulerAngles.z;
 
-        if (Direction == new Vector2(-1, 0)) { value = 270; };
-        if (Direction == new Vector2(1, 0)) { value = 90; };
-        if (Direction == new Vector2(0, 1)) { value = 180; };
-        if (Direction == new Vector2(0, -1)) { value = 0; };
-        if (Direction == new Vector2(-1, -1)) { value = 315; };
-        if (Direction == new Vector2(-1, 1)) { value = 225; };
-        if (Direction == new Vector2(1, -1)) { value = 45; };
-        if (Direction == new Vector2(1, 1)) { value = 135; };
+        if (Direction == new Vector2(-1, 0)) { angle = 270; };
+        if (Direction == new Vector2(1, 0)) { angle = 90; };
+        if (Direction == new Vector2(0, 1)) { angle = 180; };
+        if (Direction == new Vector2(0, -1)) { angle = 0; };
+        if (Direction == new Vector2(-1, -1)) { angle = 315; };
+        if (Direction == new Vector2(-1, 1)) { angle = 225; };
+        if (Direction == new Vector2(1, -1)) { angle = 45; };
+        if (Direction == new Vector2(1, 1)) { angle = 135; };
 
-        if (value != transform.rotation.eulerAngles.z)
+        if (angle != transform.rotation.eulerAngles.z)
         {
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, value));
+            transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
             retValue = true;
         }
 

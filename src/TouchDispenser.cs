@@ -82,9 +82,9 @@ public class TouchDispenser : MonoBehaviour
         // handed out.
         if (Bullets.AvailableCount > 1)
         {
-            Pool<Bullet>.Node b = Bullets.Get();
-            b.Item.Set(transform.position, ProjectileVelocity * BottomBarValue, 0.0f);
-            Game.Boxes.Add(b.Item.GO);
+            Pool<Bullet>.Node node = Bullets.Get();
+            node.Item.Set(transform.position, ProjectileVelocity * BottomBarValue, 0.0f);
+            Game.Boxes.Add(node.Item.GO);
             Game.UpdateObjects(true);
         }
 

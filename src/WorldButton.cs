@@ -217,7 +217,6 @@ public class WorldButton : MonoBehaviour
 
         if (Locked)
         {
-            var islandsToUnlock = world.RequiredStarsForUnlock - totalStarsCollected;    
             Lock.transform.Find("Text").GetComponent<TextMesh>().text =  "Buy full game to unlock";
             Lock.transform.Find("TextBorder").GetComponent<TextMesh>().text = "Buy full game to unlock";
             Star.SetActive(false);
@@ -229,18 +228,18 @@ public class WorldButton : MonoBehaviour
             {
                 // Progress is the share of required stars already collected. For example, 30 of 60
                 // gives 0.5 and halves the light bar; the dark bar stays 0.056 wider.
-                var p = (float)totalStarsCollected / (float)world.RequiredStarsForUnlock;
-                if (p <= 0)
+                var progress = (float)totalStarsCollected / (float)world.RequiredStarsForUnlock;
+                if (progress <= 0)
                 {
                     FillerLight.transform.localScale = new Vector2(0, FillerLight.transform.localScale.y);
                     FillerDark.transform.localScale = new Vector2(0,FillerDark.transform.localScale.y);
                 }
                 else
                 {
-                    p = Mathf.Clamp(p, 0, 1);
+                    progress = Mathf.Clamp(progress, 0, 1);
                     // The bar scales from its current width, not from MaxFiller, so calling this
                     // again on a locked tile shrinks the bar further.
-                    FillerLight.transform.localScale = new Vector2(FillerLight.transform.localScale.x * p, FillerLight.transform.localScale.y);
+                    FillerLight.transform.localScale = new Vector2(FillerLight.transform.localScale.x * progress, FillerLight.transform.localScale.y);
                     FillerDark.transform.localScale = new Vector2(FillerLight.transform.localScale.x + 0.056f, FillerDark.transform.localScale.y);
                 }
             }
