@@ -91,7 +91,7 @@ public static class ApplicationData
     {
         // Example: Round(3.14159, 2) gives mult 100, Round(314.159) is 314, and the result is
         // 3.14.
-        float mult = Mathf.Pow(10.0f, (float)digits);
+        float mult = Mathf.Pow(10.0f, digits);
         return Mathf.Round(value * mult) / mult;
     }
 

@@ -422,15 +422,12 @@ public class BonusGame : Game
     protected override void Initialize()
     {
         int LevelNumber;
-        bool IsNumber;
 
         // -1 means no level was chosen. The scene name is used only if it parses as a number;
         // otherwise CurrentLevel stays -1.
         if (ApplicationData.CurrentLevel == -1)
         {
-            LevelNumber = 0;
-            IsNumber = int.TryParse(SceneManager.GetActiveScene().name, out LevelNumber);
-            if (IsNumber)
+            if (int.TryParse(SceneManager.GetActiveScene().name, out LevelNumber))
             {
                 ApplicationData.CurrentLevel = LevelNumber;
             }

@@ -57,7 +57,7 @@ public class BonusUpgrade : MonoBehaviour
         LevelText.text = "Level 1";
         BuyButton = transform.Find("Cost").transform.Find("Button").GetComponent<UnityEngine.UI.Button>();
         // Index is still 0 in Awake, so the meter starts empty until SetLevel runs.
-        Meter.rectTransform.localScale = new Vector2((float)Index / (float)MaxIndex, 1);
+        Meter.rectTransform.localScale = new Vector2((float)Index / MaxIndex, 1);
     }
 
     public void Refresh()
@@ -83,7 +83,7 @@ public class BonusUpgrade : MonoBehaviour
             CostText.text = Cost[Index].ToString();
             LevelText.text = "Level " + (Index + 1).ToString();
             // Meter fills in steps of 1/MaxIndex, e.g. index 3 of 6 fills half.
-            Meter.rectTransform.localScale = new Vector2((float)Index / (float)MaxIndex, 1);
+            Meter.rectTransform.localScale = new Vector2((float)Index / MaxIndex, 1);
         }
     }
 

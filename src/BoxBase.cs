@@ -399,7 +399,7 @@ public class BoxBase : MonoBehaviour
                     {
                         if (Input.GetMouseButtonDown(0))
                         {
-                            Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                             // A zero direction with a tiny distance makes RaycastAll act as a
                             // point query, returning every collider under the touch point.
@@ -423,7 +423,7 @@ public class BoxBase : MonoBehaviour
                     {
                         if (Input.GetMouseButtonDown(0))
                         {
-                            Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                             RaycastHit2D[] hits = Physics2D.RaycastAll(touchPos, new Vector2(0, 0), 0.01f);
 
@@ -446,7 +446,7 @@ public class BoxBase : MonoBehaviour
                         if (Input.GetMouseButton(0))
                         {
                             bool hit = false;
-                            Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                             RaycastHit2D[] hits = Physics2D.RaycastAll(touchPos, new Vector2(0, 0), 0.01f);
 
@@ -498,7 +498,7 @@ public class BoxBase : MonoBehaviour
                 {
                     if (Input.GetMouseButtonDown(0))
                     {
-                        Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                        Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                         RaycastHit2D[] hits = Physics2D.RaycastAll(touchPos, new Vector2(0, 0), 0.01f);
 
@@ -519,7 +519,7 @@ public class BoxBase : MonoBehaviour
                 {
                     if (Input.GetMouseButtonDown(0))
                     {
-                        Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                        Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                         RaycastHit2D[] hits = Physics2D.RaycastAll(touchPos, new Vector2(0, 0), 0.01f);
 
@@ -540,7 +540,7 @@ public class BoxBase : MonoBehaviour
                     if (Input.GetMouseButton(0))
                     {
                         bool hit = false;
-                        Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                        Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                         RaycastHit2D[] hits = Physics2D.RaycastAll(touchPos, new Vector2(0, 0), 0.01f);
 

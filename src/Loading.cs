@@ -73,7 +73,7 @@ public class Loading : MonoBehaviour {
         {
             // Create it.
             MusicPlayer = new GameObject("MusicPlayer");
-            AudioSource MusicAudioSource = MusicPlayer.AddComponent<AudioSource>() as AudioSource;
+            AudioSource MusicAudioSource = MusicPlayer.AddComponent<AudioSource>();
             MusicAudioSource.playOnAwake = false; // Play on awake is false because it is instantiated at certin times.
             MusicAudioSource.Stop(); // Stop the music player until next music is played!
             MusicPlayer.AddComponent<MusicPlayer>();

@@ -17,7 +17,7 @@ public class Secret : MonoBehaviour {
     {
         Vector2 mouse;
         
-        mouse = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         if (Input.GetMouseButtonDown(0))
         {

@@ -73,7 +73,7 @@ public class ShapeShifterBase : MonoBehaviour
         // This overrides any inspector value for Force once the block starts.
         Force = 19;
 
-        Faces = Resources.LoadAll<Sprite>("Sprites/Face") as Sprite[];
+        Faces = Resources.LoadAll<Sprite>("Sprites/Face");
         Shape1Body = Shape1.transform.Find("Body").gameObject;
         Shape2Body = Shape2.transform.Find("Body").gameObject;
         Shape1Face = Shape1.transform.Find("Face").GetComponent<Face>();

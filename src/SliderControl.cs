@@ -13,8 +13,7 @@ public class SliderControl : MonoBehaviour
         get
         {
             // Maps 0.5 to 0 and 9.5 to 1, so a Value of 5 gives 0.5.
-            float ret = (Value - MinValue) / (MaxValue - MinValue);
-            return Mathf.Clamp(ret, 0, 1);
+            return Mathf.Clamp((Value - MinValue) / (MaxValue - MinValue), 0, 1);
         }
     }
 
@@ -48,7 +47,7 @@ public class SliderControl : MonoBehaviour
 
         Vector2 pos;
 
-        pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         RaycastHit2D[] hits = Physics2D.RaycastAll(pos, new Vector2(0, 0), 0.01f);
 
         for (int i = 0; i < hits.Length; i++)

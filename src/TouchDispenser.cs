@@ -137,7 +137,7 @@ public class TouchDispenser : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             RaycastHit2D[] hits = Physics2D.RaycastAll(pos, new Vector2(0, 0), 0.01f);
 
             for (int i = 0; i < hits.Length; i++)
@@ -154,7 +154,7 @@ public class TouchDispenser : MonoBehaviour
         // cancels it. Pressed is cleared either way.
         if (Input.GetMouseButtonUp(0) )
         {
-            Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             RaycastHit2D[] hits = Physics2D.RaycastAll(pos, new Vector2(0, 0), 0.01f);
 
             for (int i = 0; i < hits.Length; i++)

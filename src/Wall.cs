@@ -221,7 +221,7 @@ public class Wall : MonoBehaviour
 				if (Type != WallType.Good && Input.GetMouseButtonDown(0))
 				{
 					var point = (Vector2)Input.mousePosition;			
-					point = (Vector2)Camera.main.ScreenToWorldPoint(point);
+					point = Camera.main.ScreenToWorldPoint(point);
 					// A zero-length ray at the tap point returns every collider under it,
 					// including overlapping ones, so the loop checks whether this block is one of
 					// them.

@@ -228,7 +228,7 @@ public class WorldButton : MonoBehaviour
             {
                 // Progress is the share of required stars already collected. For example, 30 of 60
                 // gives 0.5 and halves the light bar; the dark bar stays 0.056 wider.
-                var progress = (float)totalStarsCollected / (float)world.RequiredStarsForUnlock;
+                var progress = (float)totalStarsCollected / world.RequiredStarsForUnlock;
                 if (progress <= 0)
                 {
                     FillerLight.transform.localScale = new Vector2(0, FillerLight.transform.localScale.y);

@@ -264,7 +264,7 @@ public class WorldSelect : MenuBase {
 			// Taps during the fade out to a world or back change nothing.
 	        if (!WorldSelected && !BackPressed && Input.GetMouseButtonDown(0))
 	        {
-				Vector2 Position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				Vector2 Position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
 				// A zero direction with tiny distance acts as a point query for all colliders
 				// under the touch.
@@ -286,7 +286,7 @@ public class WorldSelect : MenuBase {
 
 	        if (!WorldSelected && !BackPressed && Input.GetMouseButtonUp(0))
 	        {
-				Vector2 Position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				Vector2 Position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
 				RaycastHit2D [] hits = Physics2D.RaycastAll(Position, new Vector2 (0, 0), 0.01f);
 				for (int i = 0; i < hits.Length; i++) 
