@@ -838,7 +838,7 @@ public class BonusGame : Game
             // Once the angle is chosen, the box's direction is forced straight down every frame.
             if (AngleSet)
             {
-                ((Tracker.transform.parent.transform).GetComponent<BoxBase>()).Direction = new Vector2(0, -1);
+                Tracker.transform.parent.GetComponent<BoxBase>().Direction = new Vector2(0, -1);
             }
 
             // Before the angle is set, the box slides back and forth between MinX and MaxX at

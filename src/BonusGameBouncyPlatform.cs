@@ -8,11 +8,6 @@ public class BonusGameBouncyPlatform
 {
     public GameObject GO;
 
-    public BonusGameBouncyPlatform()
-    {
-
-    }
-
     public void Initialize()
     {
         GO = GameObject.Instantiate(Resources.Load("BouncyPlatform")) as GameObject;

@@ -8,11 +8,6 @@ public class BonusGameStar {
     private BonusStarPickup BonusStarPickup;
     private SpriteRenderer SpriteRenderer;
 
-    public BonusGameStar()
-    {
-       
-    }
-
     public void Initialize()
     {
         GO = GameObject.Instantiate(Resources.Load("BonusStarPickup")) as GameObject;

@@ -19,11 +19,6 @@ public class BonusOverviewItem : MonoBehaviour
     private RectTransform Rect;
     public bool Done;
 
-    public BonusOverviewItem()
-    {
-
-    }
-
     void Awake()
     {
         Stars = transform.Find("Border2").transform.Find("Value").transform.Find("Text").GetComponent<Text>();

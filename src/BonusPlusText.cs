@@ -8,11 +8,6 @@ public class BonusPlusText : MonoBehaviour
     public Vector2 StartPosition;
     private Color Color;
 
-    public BonusPlusText()
-    {
-
-    }
-
     void Start()
     {
         Text = GetComponent<Text>();

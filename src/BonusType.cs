@@ -46,4 +46,4 @@ public enum BonusType
     /// </summary>
     BounceForce
 
-};
+}

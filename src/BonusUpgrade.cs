@@ -21,10 +21,6 @@ public class BonusUpgrade : MonoBehaviour
     /// </summary>
     private int MaxIndex = 6;
 
-    public BonusUpgrade()
-    {                                                         
-    }
-
     public int CurrentCost
     {
         get

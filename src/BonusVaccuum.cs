@@ -10,11 +10,6 @@ public class BonusVaccuum : MonoBehaviour {
     public float Speed = 200;
     public BonusGame Game;
 
-    public BonusVaccuum()
-    {
-
-    }       
-
     private void Awake()
     {
         Game = GameObject.Find("Game").GetComponent<BonusGame>();

@@ -6,11 +6,6 @@ public class Box : BoxBase {
     private GameObject Border2GO;
     private GameObject Border3GO;
 
-    public Box()
-    {
-
-    }
-
 	// Use this for initialization
 	public void Start () {
         base.Start();

@@ -16,12 +16,12 @@ public class Checkbox : MonoBehaviour {
 		Selected.SetActive(true);
 	
 		// Text draws at 11 above its outlines and shadow at 10.
-		transform.Find("Text").GetComponent<MeshRenderer>().sortingOrder = 11;;
-		transform.Find("Text").transform.Find("Outline1").GetComponent<MeshRenderer>().sortingOrder = 10;;
-		transform.Find("Text").transform.Find("Outline2").GetComponent<MeshRenderer>().sortingOrder = 10;;
-		transform.Find("Text").transform.Find("Outline3").GetComponent<MeshRenderer>().sortingOrder = 10;;
-		transform.Find("Text").transform.Find("Outline4").GetComponent<MeshRenderer>().sortingOrder = 10;;
-		transform.Find("Text").transform.Find("Shadow").GetComponent<MeshRenderer>().sortingOrder = 10;;
+		transform.Find("Text").GetComponent<MeshRenderer>().sortingOrder = 11;
+		transform.Find("Text").transform.Find("Outline1").GetComponent<MeshRenderer>().sortingOrder = 10;
+		transform.Find("Text").transform.Find("Outline2").GetComponent<MeshRenderer>().sortingOrder = 10;
+		transform.Find("Text").transform.Find("Outline3").GetComponent<MeshRenderer>().sortingOrder = 10;
+		transform.Find("Text").transform.Find("Outline4").GetComponent<MeshRenderer>().sortingOrder = 10;
+		transform.Find("Text").transform.Find("Shadow").GetComponent<MeshRenderer>().sortingOrder = 10;
 	}
 
 	public void SetEnabled(bool enabled)

@@ -215,8 +215,8 @@ public class Face : MonoBehaviour
                     LookDirection.Normalize();
                     // The pupil offset is the unit direction times 0.15. A touch straight to the
                     // right puts the pupil at (0.15, 0).
-                    PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
-                    PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                    PupilPositionLeft = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
+                    PupilPositionRight = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
                 }
                 else
                 {
@@ -268,8 +268,8 @@ public class Face : MonoBehaviour
                                 LookDirection = new Vector2(-LookDirection.x, -LookDirection.y);
                             }
 
-                            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
-                            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                            PupilPositionLeft = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
+                            PupilPositionRight = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
                         }
                         else
                         {
@@ -297,10 +297,8 @@ public class Face : MonoBehaviour
                     }
                     else
                     {
-                        {
-                            PupilPositionLeft = Vector2.zero;
-                            PupilPositionRight = Vector2.zero;
-                        }
+                        PupilPositionLeft = Vector2.zero;
+                        PupilPositionRight = Vector2.zero;
                     }
                 }
             }
@@ -311,8 +309,8 @@ public class Face : MonoBehaviour
 
                     Vector2 LookDirection = Menu.Touched.transform.position - transform.position;
                     LookDirection.Normalize();
-                    PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
-                    PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                    PupilPositionLeft = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
+                    PupilPositionRight = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
                 }
                 else
                 {
@@ -355,8 +353,8 @@ public class Face : MonoBehaviour
                                 LookDirection = new Vector2(-LookDirection.x, -LookDirection.y);
                             }
 
-                            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
-                            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+                            PupilPositionLeft = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
+                            PupilPositionRight = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
                         }
                         else
                         {
@@ -382,10 +380,8 @@ public class Face : MonoBehaviour
                     }
                     else
                     {
-                        {
-                            PupilPositionLeft = Vector2.zero;
-                            PupilPositionRight = Vector2.zero;
-                        }
+                        PupilPositionLeft = Vector2.zero;
+                        PupilPositionRight = Vector2.zero;
                     }
                 }
             }
@@ -415,8 +411,8 @@ public class Face : MonoBehaviour
         {
             Vector2 LookDirection = position - this.transform.position;
             LookDirection.Normalize();
-            PupilPositionLeft = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
-            PupilPositionRight = new Vector3(LookDirection.x * (0.15f), LookDirection.y * (0.15f), 1);
+            PupilPositionLeft = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
+            PupilPositionRight = new Vector3(LookDirection.x * 0.15f, LookDirection.y * 0.15f, 1);
         }
         
     }

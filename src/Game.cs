@@ -868,7 +868,7 @@ public class Game : MonoBehaviour
         if (load)
             GoodCount = good;
         else
-            LevelFail = GoodCount == good ? false : true;
+            LevelFail = GoodCount != good;
     }
 
     protected virtual void Update()

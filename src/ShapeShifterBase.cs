@@ -264,14 +264,14 @@ public class ShapeShifterBase : MonoBehaviour
         // (1,0) to 90. Any other Direction, including zero, keeps the current rotation.
         float angle = transform.rotation.eulerAngles.z;
 
-        if (Direction == new Vector2(-1, 0)) { angle = 270; };
-        if (Direction == new Vector2(1, 0)) { angle = 90; };
-        if (Direction == new Vector2(0, 1)) { angle = 180; };
-        if (Direction == new Vector2(0, -1)) { angle = 0; };
-        if (Direction == new Vector2(-1, -1)) { angle = 315; };
-        if (Direction == new Vector2(-1, 1)) { angle = 225; };
-        if (Direction == new Vector2(1, -1)) { angle = 45; };
-        if (Direction == new Vector2(1, 1)) { angle = 135; };
+        if (Direction == new Vector2(-1, 0)) { angle = 270; }
+        if (Direction == new Vector2(1, 0)) { angle = 90; }
+        if (Direction == new Vector2(0, 1)) { angle = 180; }
+        if (Direction == new Vector2(0, -1)) { angle = 0; }
+        if (Direction == new Vector2(-1, -1)) { angle = 315; }
+        if (Direction == new Vector2(-1, 1)) { angle = 225; }
+        if (Direction == new Vector2(1, -1)) { angle = 45; }
+        if (Direction == new Vector2(1, 1)) { angle = 135; }
 
         if (angle != transform.rotation.eulerAngles.z)
         {
