@@ -377,7 +377,7 @@ public class BonusGame : Game
         }
 
         // The loop runs once per pool slot. It stops placing platforms once only one node is left.
-        for (int i = 0; i < 300; i++)
+        for (int i = 0; i < Platforms.Capacity; i++)
         {
             if (Platforms.AvailableCount > 1)
             {

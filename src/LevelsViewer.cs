@@ -205,7 +205,7 @@ public class LevelsViewer : MenuBase
 	{
         // The settings are reloaded and checked again before showing the message, so it appears
         // only once even if the flag changed on disk. The flag is saved straight away.
-        if (ApplicationData.WinMessageShown == 0 && Completed == 24)
+        if (ApplicationData.WinMessageShown == 0 && Completed == TotalLevels)
         {
             ApplicationData.LoadSettings();
             if (ApplicationData.WinMessageShown == 0)

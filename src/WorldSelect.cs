@@ -27,7 +27,7 @@ public class WorldSelect : MenuBase {
 
 	private GameObject Canvas;
 
-	private Color Orange = new Color(0.8392157f, 0.54901963f, 0.34117648f, 1);
+	private Color Orange = ApplicationData.Orange;
 
 
 
