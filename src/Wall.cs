@@ -212,7 +212,7 @@ public class Wall : MonoBehaviour
             Remove(0.4f);
         }      
 		
-		// 在游戏场景中的点击处理
+		// Tap handling in the game scene
 		else if (Game != null)
 		{
 			// Taps are ignored once the level is won or lost.
@@ -242,7 +242,7 @@ public class Wall : MonoBehaviour
 			}
 		}
 		
-		// 在菜单场景中的点击处理
+		// Tap handling in the menu scene
 		else if (Menu != null)
 		{
 			if (Type != WallType.Good && Input.GetMouseButtonDown(0))

@@ -223,7 +223,7 @@ public class WorldButton : MonoBehaviour
             WorldText.SetActive(false);
             SubText.SetActive(false);
             StarText.SetActive(false);
-            // 解锁条
+            // Unlock progress bar
             if (world.RequiredStarsForUnlock > 0) // We need to grab a value from somewhere or else bad things will happen
             {
                 // Progress is the share of required stars already collected. For example, 30 of 60

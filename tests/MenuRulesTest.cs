@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules the menu jobs rest on: saved data, settings, level buttons and world totals.
+    /// The rules the menu scenes rest on: saved data, settings, level buttons and world totals.
     /// </summary>
     public class MenuRulesTest : SceneTest
     {

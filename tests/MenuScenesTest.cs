@@ -4,9 +4,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 2 to 6: each menu scene built as the engine would hold it, run and tapped.
+    /// The menu scenes (main menu, options, about, world select, level select): each one built as
+    /// the engine would hold it, run and tapped.
     /// </summary>
-    public class MenuJobsTest : SceneTest
+    public class MenuScenesTest : SceneTest
     {
         const int FadeFrames = 15;
 
